@@ -274,9 +274,9 @@ namespace PRUtility
             if (ErrorMessage.Length > 0)
             {
                 CreateDir(LogDirectory);
-                // Adds a backslash so the date file name lands inside the directory.
-                if (LogDirectory.Substring(LogDirectory.Length -1,1) != "\\")
-                    LogDirectory += "\\";
+                // Adds the directory separator so the date file name lands inside the directory.
+                if (LogDirectory.Substring(LogDirectory.Length -1,1) != Path.DirectorySeparatorChar.ToString())
+                    LogDirectory += Path.DirectorySeparatorChar;
 
                 string data = "\r\n" + DateTime.Now.ToString() + " *** \n\n" + ErrorMessage + "\n";
                 DateTime d = DateTime.Now;
