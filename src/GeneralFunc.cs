@@ -14,7 +14,7 @@ namespace PRUtility
         /// <summary>
         /// Weights digits 0-4 by 2..6 and digits 5-8 by 8..11 (7 is skipped), then takes the sum
         /// mod 7, so the result is always 0-6. Needs at least nine leading digits; a non-digit or a
-        /// short string makes it return 0.
+        /// short string throws.
         /// </summary>
         private static int calculateControlDigit(string sRetailer)
         {
@@ -41,7 +41,7 @@ namespace PRUtility
             }
             catch (Exception ex)
             {
-                return 0;
+                throw;
             }
 
             return Ret;
@@ -57,6 +57,7 @@ namespace PRUtility
             Err = "";
             try
             {
+                sRetailer = sRetailer.Trim();
                 // An all-zero number counts as missing, the same as an empty one.
                 if (((string.IsNullOrEmpty(sRetailer.Trim()))) || sRetailer.Trim(new char[] { '0' }).Equals("") )
                 {
@@ -86,8 +87,7 @@ namespace PRUtility
                         return true;
 
                     // Eight- or nine-digit numbers are zero-padded to ten and then checked. Ten
-                    // digits are checked as they stand. More than ten digits still compares only
-                    // position 9, and the rest is not looked at.
+                    // digits are checked as they stand, and more than ten are invalid.
                     case 8:
                     case 9:
                         sRetailer = sRetailer.PadLeft(10, '0');
@@ -96,7 +96,7 @@ namespace PRUtility
 
                 Relative = calculateControlDigit(sRetailer);
 
-                if (!sRetailer.Substring(9, 1).Equals(Convert.ToString(Relative)))
+                if ((size > 10) || !sRetailer.Substring(9, 1).Equals(Convert.ToString(Relative)))
                 {
                     Err = "'RetailerNumber' Element is invalid";
                     return false; ;
@@ -150,7 +150,7 @@ namespace PRUtility
             }
 
             // Reached only when FP is null or empty, so the result is the bare Data.txt.
-            return System.IO.Path.Combine(FP,"Data.txt");
+            return System.IO.Path.Combine(FP ?? "","Data.txt");
         }
     }
 }

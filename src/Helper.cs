@@ -226,21 +226,20 @@ namespace PRUtility
                 // is returned.
                 for (int i = 0; i < 3; i++)
                 {
-                    using (StreamWriter outfile = new StreamWriter(path, false, Encoding.GetEncoding(encoding)))
+                    try
                     {
-                        try
+                        using (StreamWriter outfile = new StreamWriter(path, false, Encoding.GetEncoding(encoding)))
                         {
                             outfile.WriteLine(data);
-                            break;
                         }
-                        catch (Exception ex)
-                        {
-                            if (i == 2)
-                                throw ex;
+                        break;
+                    }
+                    catch (Exception ex)
+                    {
+                        if (i == 2)
+                            throw ex;
 
-                            Thread.Sleep(10);
-                        }
-
+                        Thread.Sleep(10);
                     }
                 }
 

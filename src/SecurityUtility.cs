@@ -63,8 +63,8 @@ namespace PRUtility
         #endregion
 
         /// <summary>
-        /// Returns the SHA-256 of the whole file, or null if the file is missing. After a read
-        /// error, ComputeHash is handed null.
+        /// Returns the SHA-256 of the whole file, or null if the file is missing or cannot be
+        /// read.
         /// </summary>
         private static byte[] ComputeHashData(string FilePath)
         {
@@ -94,6 +94,7 @@ namespace PRUtility
             catch (Exception ex)
             {
                 PRUtility.Helper.WriteLog("Error on read File " + FilePath + " :" + ex.Message);
+                return null;
             }
             finally
             {
@@ -157,7 +158,8 @@ namespace PRUtility
 
         /// <summary>
         /// Must use the same scope value as the signing call, otherwise Unprotect fails. A missing
-        /// signature file returns false, while a corrupt one throws.
+        /// signature file, or a file that is missing or cannot be read, returns false, while a
+        /// corrupt signature file throws.
         /// </summary>
         public static bool CheckAshEMVFile(string FilePath, out string Err , int protectionScope = 2)
         {
@@ -166,7 +168,7 @@ namespace PRUtility
             byte[] allBytes = null;
             byte[] hashValue = ComputeHashData(FilePath);
 
-            if (!File.Exists(DPapiFilePath(FilePath))) return false;
+            if ((hashValue == null) || !File.Exists(DPapiFilePath(FilePath))) return false;
 
             FileStream fs = new FileStream(DPapiFilePath(FilePath),
                                            FileMode.Open, FileAccess.Read);

@@ -31,6 +31,9 @@ namespace PRUtility.Tests
             Assert.True(GeneralFunc.checkRetailerNumber(ref number, out err));
             Assert.Equal("1234567013", number);
             Assert.Equal("", err);
+
+            string letters = "12345a7";
+            Assert.False(GeneralFunc.checkRetailerNumber(ref letters, out err));
         }
 
         [Fact]
@@ -105,6 +108,7 @@ namespace PRUtility.Tests
             Assert.Equal(missing, GeneralFunc.GetFilePath(missing, "other.txt", out err));
             Assert.Equal(Path.Combine(dir, "Data.txt"), GeneralFunc.GetFilePath(dir, "", out err));
             Assert.Equal("Data.txt", GeneralFunc.GetFilePath("", "other.txt", out err));
+            Assert.Equal("Data.txt", GeneralFunc.GetFilePath(null, "other.txt", out err));
         }
 
         [Fact]
@@ -388,6 +392,9 @@ namespace PRUtility.Tests
             Assert.True(SecurityUtility.CheckAshEMVFile(path, out err, 1));
 
             File.WriteAllText(path, "payload changed");
+            Assert.False(SecurityUtility.CheckAshEMVFile(path, out err, 1));
+
+            File.Delete(path);
             Assert.False(SecurityUtility.CheckAshEMVFile(path, out err, 1));
         }
 
