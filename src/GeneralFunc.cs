@@ -23,18 +23,18 @@ namespace PRUtility
             try
             {
                 int runningNumber = 0;
-                int z = 0;
-                int y = 0; ;
+                int weight = 0;
+                int digit = 0; ;
                 for (int i = 0; i < 9; i++)
                 {
                     if (i < 5)
-                        z = i + 2;
+                        weight = i + 2;
                     else
-                        z = i + 3;
+                        weight = i + 3;
 
-                    y = Convert.ToInt32(sRetailer.Substring(i, 1));
+                    digit = Convert.ToInt32(sRetailer.Substring(i, 1));
 
-                    runningNumber = runningNumber + (z * y);
+                    runningNumber = runningNumber + (weight * digit);
                 }
 
                 Ret = runningNumber % 7;
@@ -65,7 +65,7 @@ namespace PRUtility
                     return false; ;
                 }
 
-                int Relative = 0;
+                int checkDigit = 0;
                 sRetailer = sRetailer.TrimStart(new char[] { '0' });
                 int size = sRetailer.Length ;
                 // Numbers shorter than seven digits are left-padded to seven, so "42" becomes
@@ -82,8 +82,8 @@ namespace PRUtility
                     // digit, and is accepted without further checks.
                     case 7:
                         sRetailer = sRetailer + "01";
-                        Relative = calculateControlDigit(sRetailer);
-                        sRetailer = sRetailer + Relative;
+                        checkDigit = calculateControlDigit(sRetailer);
+                        sRetailer = sRetailer + checkDigit;
                         return true;
 
                     // Eight- or nine-digit numbers are zero-padded to ten and then checked. Ten
@@ -94,9 +94,9 @@ namespace PRUtility
                         break;
                 }
 
-                Relative = calculateControlDigit(sRetailer);
+                checkDigit = calculateControlDigit(sRetailer);
 
-                if ((size > 10) || !sRetailer.Substring(9, 1).Equals(Convert.ToString(Relative)))
+                if ((size > 10) || !sRetailer.Substring(9, 1).Equals(Convert.ToString(checkDigit)))
                 {
                     Err = "'RetailerNumber' Element is invalid";
                     return false; ;

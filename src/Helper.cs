@@ -279,7 +279,7 @@ namespace PRUtility
 
                 string data = "\r\n" + DateTime.Now.ToString() + " *** \n\n" + ErrorMessage + "\n";
                 DateTime d = DateTime.Now;
-                string date = d.Year.ToString() + checkDTData(d.Month.ToString()) + checkDTData(d.Day.ToString()) + ".log";
+                string date = d.Year.ToString() + PadToTwoDigits(d.Month.ToString()) + PadToTwoDigits(d.Day.ToString()) + ".log";
                 LogDirectory += date;
 
                 try
@@ -304,7 +304,7 @@ namespace PRUtility
             }
         }
 
-        private static string checkDTData(string data)
+        private static string PadToTwoDigits(string data)
         {
             if (!string.IsNullOrEmpty(data))
             {
@@ -558,8 +558,8 @@ namespace PRUtility
             try
             {
 
-                string s = "";
-                string e = "";
+                string trailingSpaces = "";
+                string leadingSpaces = "";
                 char[] carray = null;
 
                 if (data.LastIndexOf(' ', data.Length - 1) == data.Length - 1)
@@ -567,7 +567,7 @@ namespace PRUtility
                     for (int i = data.Length - 1; i >= 0; i--)
                     {
                         if (data[i] == ' ')
-                            s += data[i].ToString();
+                            trailingSpaces += data[i].ToString();
                         else
                             break;
                     }
@@ -578,7 +578,7 @@ namespace PRUtility
                     for (int i = 0; i < data.Length; i++)
                     {
                         if (data[i] == ' ')
-                            e += data[i].ToString();
+                            leadingSpaces += data[i].ToString();
                         else
                             break;
                     }
@@ -588,7 +588,7 @@ namespace PRUtility
 
                 Array.Reverse(carray);
 
-                return e + new string(carray) + s;
+                return leadingSpaces + new string(carray) + trailingSpaces;
             }
             catch { }
 

@@ -22,7 +22,7 @@ namespace PRUtility
         /// </summary>
         private static string DPapiFilePath(string FilePath)
         {
-            return FilePath.Insert(FilePath.LastIndexOf('.'), SecFileName);
+            return FilePath.Insert(FilePath.LastIndexOf('.'), SignatureSuffix);
         }
 
         #region Encrypt/Derypt file content 
@@ -49,8 +49,8 @@ namespace PRUtility
 
             try
             {
-                byte[] EncryptData = ProtectedData.Protect(Buffer, Salt, Scope);
-                string base64EncryptString = System.Convert.ToBase64String(EncryptData);
+                byte[] EncryptedData = ProtectedData.Protect(Buffer, Salt, Scope);
+                string base64EncryptString = System.Convert.ToBase64String(EncryptedData);
                 return base64EncryptString;
             }
             catch (Exception ex)
@@ -102,15 +102,15 @@ namespace PRUtility
                     fs.Close();
             }
 
-            SHA256 sHA256ManagedData = new SHA256Managed();
+            SHA256 sha256 = new SHA256Managed();
 
-            byte[] hashValue = sHA256ManagedData.ComputeHash(allBytes);
+            byte[] hashValue = sha256.ComputeHash(allBytes);
 
             return hashValue;
         }
         #endregion
 
-        private static readonly string SecFileName = "s";
+        private static readonly string SignatureSuffix = "s";
 
         #region Public methode's
 
@@ -134,7 +134,7 @@ namespace PRUtility
                     return false;
                 }
 
-                FileStream fsEncryptFile = new FileStream(FilePath.Insert(FilePath.LastIndexOf('.'), SecFileName),
+                FileStream fsEncryptFile = new FileStream(FilePath.Insert(FilePath.LastIndexOf('.'), SignatureSuffix),
         FileMode.Create, FileAccess.Write);
                 
 
@@ -192,21 +192,21 @@ namespace PRUtility
             byte[] readBuffer = System.Convert.FromBase64String(Encoding.ASCII.GetString(allBytes));
             
             DataProtectionScope Scope = protectionScope == 1 ? DataProtectionScope.CurrentUser : DataProtectionScope.LocalMachine;
-            byte[] decryData = DecryptData(readBuffer, Scope);
+            byte[] decryptedHash = DecryptData(readBuffer, Scope);
 
-            bool isEqel = true;
+            bool isEqual = true;
 
             // Compares only as many bytes as the decrypted value holds. A hash of a different
             // length can throw or can match only partly.
-            for (int i = 0; i < decryData.Length; i++)
+            for (int i = 0; i < decryptedHash.Length; i++)
             {
-                System.Diagnostics.Debug.WriteLine(decryData[i].ToString(), hashValue[i].ToString());
+                System.Diagnostics.Debug.WriteLine(decryptedHash[i].ToString(), hashValue[i].ToString());
 
-                if (decryData[i] != hashValue[i])
-                    isEqel = false;
+                if (decryptedHash[i] != hashValue[i])
+                    isEqual = false;
             }
 
-            return isEqel;
+            return isEqual;
         }
 
         
