@@ -18,33 +18,22 @@ namespace PRUtility
         /// </summary>
         private static int calculateControlDigit(string sRetailer)
         {
-            int Ret = 0;
-
-            try
+            int runningNumber = 0;
+            int weight = 0;
+            int digit = 0;
+            for (int i = 0; i < 9; i++)
             {
-                int runningNumber = 0;
-                int weight = 0;
-                int digit = 0; ;
-                for (int i = 0; i < 9; i++)
-                {
-                    if (i < 5)
-                        weight = i + 2;
-                    else
-                        weight = i + 3;
+                if (i < 5)
+                    weight = i + 2;
+                else
+                    weight = i + 3;
 
-                    digit = Convert.ToInt32(sRetailer.Substring(i, 1));
+                digit = Convert.ToInt32(sRetailer.Substring(i, 1));
 
-                    runningNumber = runningNumber + (weight * digit);
-                }
-
-                Ret = runningNumber % 7;
-            }
-            catch (Exception ex)
-            {
-                throw;
+                runningNumber = runningNumber + (weight * digit);
             }
 
-            return Ret;
+            return runningNumber % 7;
         }
 
         #endregion
@@ -62,7 +51,7 @@ namespace PRUtility
                 if (((string.IsNullOrEmpty(sRetailer.Trim()))) || sRetailer.Trim(new char[] { '0' }).Equals("") )
                 {
                     Err = "'RetailerNumber' Element is invalid or missing";
-                    return false; ;
+                    return false;
                 }
 
                 int checkDigit = 0;
@@ -99,7 +88,7 @@ namespace PRUtility
                 if ((size > 10) || !sRetailer.Substring(9, 1).Equals(Convert.ToString(checkDigit)))
                 {
                     Err = "'RetailerNumber' Element is invalid";
-                    return false; ;
+                    return false;
                 }
                 
             }

@@ -69,9 +69,7 @@ namespace PRUtility
             foreach (char c in selected)
                 result += c.ToString();
 
-            int i = Convert.ToInt32(result);
-
-            return i;
+            return Convert.ToInt32(result);
         }
         #endregion
 
@@ -151,7 +149,7 @@ namespace PRUtility
 
             try
             {
-                return GetPart(data,0,2).ToString().PadLeft(2,'0') + ":" + GetPart(data, 2, 2).ToString().PadLeft(2, '0') + ":" + GetPart(data, 4, 2).ToString().PadLeft(2, '0'); ;
+                return GetPart(data,0,2).ToString().PadLeft(2,'0') + ":" + GetPart(data, 2, 2).ToString().PadLeft(2, '0') + ":" + GetPart(data, 4, 2).ToString().PadLeft(2, '0');
             }
             catch
             {
@@ -192,7 +190,7 @@ namespace PRUtility
                     // Determine whether the directory exists. 
                     if (!Directory.Exists(DirPath))
                     {
-                        DirectoryInfo di = Directory.CreateDirectory(DirPath);
+                        Directory.CreateDirectory(DirPath);
                     }
                 }
                 catch
@@ -536,7 +534,7 @@ namespace PRUtility
 
                 for (int i = 0; i < data.Length; i++)
                 {
-                    if ((Char.IsLetter(data[i])) && ((int)data[i] > (int)ASCI_DATA.HEBREW_MIN) && ((int)data[i] < (int)ASCI_DATA.HEBREW_MAX))
+                    if ((Char.IsLetter(data[i])) && (data[i] > (int)ASCI_DATA.HEBREW_MIN) && (data[i] < (int)ASCI_DATA.HEBREW_MAX))
                         return true;
                 }
             }
@@ -649,13 +647,12 @@ namespace PRUtility
 
                 for (int i = 0; i < data.Length; i++)
                 {
-                    int t = (int)data[i];
                     // Once a non-Hebrew run has started, every following character except '"'
                     // stays in it, even Hebrew ones.
-                    if ((((int)data[i] < (int)ASCI_DATA.HEBREW_MIN) || ((int)data[i] > (int)ASCI_DATA.HEBREW_MAX))
-                        && (!(((int)data[i] == (int)ASCI_DATA.GERSHAIM) || ((int)data[i] == (int)ASCI_DATA.EMPTY)
-                            || ((int)data[i] == (int)ASCI_DATA.COLON) || ((int)data[i] == (int)ASCI_DATA.DOT))
-                        || ((!string.IsNullOrEmpty(etc)) && ((int)data[i] != (int)ASCI_DATA.GERSHAIM))))
+                    if (((data[i] < (int)ASCI_DATA.HEBREW_MIN) || (data[i] > (int)ASCI_DATA.HEBREW_MAX))
+                        && (!((data[i] == (int)ASCI_DATA.GERSHAIM) || (data[i] == (int)ASCI_DATA.EMPTY)
+                            || (data[i] == (int)ASCI_DATA.COLON) || (data[i] == (int)ASCI_DATA.DOT))
+                        || ((!string.IsNullOrEmpty(etc)) && (data[i] != (int)ASCI_DATA.GERSHAIM))))
                     {
                         etc += data[i].ToString();
 
@@ -673,7 +670,7 @@ namespace PRUtility
                     {
                         // A space with no Hebrew pending is copied through, so spaces between
                         // words are not reversed.
-                        if ((t == (int)ASCI_DATA.EMPTY) && (string.IsNullOrWhiteSpace(heb)))
+                        if ((data[i] == (int)ASCI_DATA.EMPTY) && (string.IsNullOrWhiteSpace(heb)))
                         {
                             if (!string.IsNullOrEmpty(etc))
                             {

@@ -50,8 +50,7 @@ namespace PRUtility
             try
             {
                 byte[] EncryptedData = ProtectedData.Protect(Buffer, Salt, Scope);
-                string base64EncryptString = System.Convert.ToBase64String(EncryptedData);
-                return base64EncryptString;
+                return System.Convert.ToBase64String(EncryptedData);
             }
             catch (Exception ex)
             {
@@ -104,9 +103,7 @@ namespace PRUtility
 
             SHA256 sha256 = new SHA256Managed();
 
-            byte[] hashValue = sha256.ComputeHash(allBytes);
-
-            return hashValue;
+            return sha256.ComputeHash(allBytes);
         }
         #endregion
 
@@ -134,7 +131,7 @@ namespace PRUtility
                     return false;
                 }
 
-                FileStream fsEncryptFile = new FileStream(FilePath.Insert(FilePath.LastIndexOf('.'), SignatureSuffix),
+                FileStream fsEncryptFile = new FileStream(DPapiFilePath(FilePath),
         FileMode.Create, FileAccess.Write);
                 
 
