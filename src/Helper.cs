@@ -647,8 +647,8 @@ namespace PRUtility
 
                 for (int i = 0; i < data.Length; i++)
                 {
-                    // Once a non-Hebrew run has started, every following character except '"'
-                    // stays in it, even Hebrew ones.
+                    // Once a non-Hebrew run has started, the spaces, colons and dots that follow
+                    // stay in it; only '"' and Hebrew letters end it.
                     if (((data[i] < (int)ASCI_DATA.HEBREW_MIN) || (data[i] > (int)ASCI_DATA.HEBREW_MAX))
                         && (!((data[i] == (int)ASCI_DATA.GERSHAIM) || (data[i] == (int)ASCI_DATA.EMPTY)
                             || (data[i] == (int)ASCI_DATA.COLON) || (data[i] == (int)ASCI_DATA.DOT))

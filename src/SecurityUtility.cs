@@ -2,8 +2,6 @@ using System;
 using System.Text;
 using System.Security.Cryptography;
 using System.IO;
-using System.Security.AccessControl;
-using System.Security.Principal;
 
 namespace PRUtility 
 {
@@ -25,7 +23,7 @@ namespace PRUtility
             return FilePath.Insert(FilePath.LastIndexOf('.'), SignatureSuffix);
         }
 
-        #region Encrypt/Derypt file content 
+        #region Encrypt/Decrypt file content 
 
         private static byte[] DecryptData(byte[] Buffer, DataProtectionScope Scope)
         {
